@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace UI
+{
+    public class SocialBtn : MonoBehaviour
+    {
+        public SocialBtn()
+        {
+        }
+
+        /// <summary>
+        /// Called from button events with the URL given in the inspector.
+        /// </summary>
+        public void OnOpenUrl(string strUrl)
+        {
+            Application.OpenURL(strUrl);
+        }
+    }
+}
