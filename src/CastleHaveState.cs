@@ -11,7 +11,7 @@ public class CastleHaveState : MonoBehaviour
 	public Image m_planet3;
 
 	// Данные о текущей планете
-	private Planet m_planet;
+	private Data.Planet m_planet;
 	
 	// событие нажатия на баббл
 	public void OnPressBubble()

@@ -9,7 +9,7 @@ public class CastleRegenState : MonoBehaviour
 	public Transform m_bubble;
 
 	// Данные о текущей планете
-	private Planet m_planet;
+	private Data.Planet m_planet;
 
 	void OnEnable()
 	{

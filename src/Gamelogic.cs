@@ -62,7 +62,7 @@ public class GameLogic : MonoBehaviour
 	// применить скилл
 	public void CastAbility(EAbilityType eType)
 	{
-		if(eType == EAbilityType.RESET)
+		if(eType == EAbilityType.DESTROY_BLOCK)
 		{
 			// удаляем текущий блок перед генерацией нового
 			if(m_currentBlock != null)

@@ -62,84 +62,83 @@ namespace Data
         public static void InitData()
         {
             // ability 
-            s_abilityShopItemInfo[(int)EAbilityType.EGraph] = new AbilityShopItemInfo(10, 10, 0.1f);
-            s_abilityShopItemInfo[(int)EAbilityType.ETime] = new AbilityShopItemInfo(20, 5, 0.3f);
-            s_abilityShopItemInfo[(int)EAbilityType.EPower] = new AbilityShopItemInfo(50, 3, 0.4f);
+            s_abilityShopItemInfo[(int)EAbilityType.DESTROY_BLOCK] = new AbilityShopItemInfo(10, 10, 0.1f);
+            s_abilityShopItemInfo[(int)EAbilityType.FIX_TOWER] = new AbilityShopItemInfo(20, 5, 0.3f);
+            s_abilityShopItemInfo[(int)EAbilityType.SECOND_LIFE] = new AbilityShopItemInfo(50, 3, 0.4f);
 
    
-            // Row 8 is filled by a raw index rather than an enum name; level 0 costs 0 in every
-            // row as the starting level.
-            s_blockLevelInfo[8, 0] = new BlockLevelInfo(2, 0); 
-            s_blockLevelInfo[8, 1] = new BlockLevelInfo(5, 25);
-            s_blockLevelInfo[8, 2] = new BlockLevelInfo(15, 85);
-            s_blockLevelInfo[8, 3] = new BlockLevelInfo(55, 350);
-            s_blockLevelInfo[8, 4] = new BlockLevelInfo(90, 1000);
-            s_blockLevelInfo[8, 5] = new BlockLevelInfo(150, 2000); 
+            // Level 0 costs 0 in every row as the starting level.
+            s_blockLevelInfo[(int)EBlockName.BEGIN, 0] = new BlockLevelInfo(2, 0); 
+            s_blockLevelInfo[(int)EBlockName.BEGIN, 1] = new BlockLevelInfo(5, 25);
+            s_blockLevelInfo[(int)EBlockName.BEGIN, 2] = new BlockLevelInfo(15, 85);
+            s_blockLevelInfo[(int)EBlockName.BEGIN, 3] = new BlockLevelInfo(55, 350);
+            s_blockLevelInfo[(int)EBlockName.BEGIN, 4] = new BlockLevelInfo(90, 1000);
+            s_blockLevelInfo[(int)EBlockName.BEGIN, 5] = new BlockLevelInfo(150, 2000); 
 
         
-            s_blockLevelInfo[(int)EBlockName.eBlock_Base, 0] = new BlockLevelInfo(2, 0); 
-            s_blockLevelInfo[(int)EBlockName.eBlock_Base, 1] = new BlockLevelInfo(5, 15);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Base, 2] = new BlockLevelInfo(10, 25);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Base, 3] = new BlockLevelInfo(15, 40);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Base, 4] = new BlockLevelInfo(25, 190);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Base, 5] = new BlockLevelInfo(50, 360);
+            s_blockLevelInfo[(int)EBlockName.SIMPLE, 0] = new BlockLevelInfo(2, 0); 
+            s_blockLevelInfo[(int)EBlockName.SIMPLE, 1] = new BlockLevelInfo(5, 15);
+            s_blockLevelInfo[(int)EBlockName.SIMPLE, 2] = new BlockLevelInfo(10, 25);
+            s_blockLevelInfo[(int)EBlockName.SIMPLE, 3] = new BlockLevelInfo(15, 40);
+            s_blockLevelInfo[(int)EBlockName.SIMPLE, 4] = new BlockLevelInfo(25, 190);
+            s_blockLevelInfo[(int)EBlockName.SIMPLE, 5] = new BlockLevelInfo(50, 360);
 
       
-            s_blockLevelInfo[(int)EBlockName.eBlock_Door, 0] = new BlockLevelInfo(2, 0); 
-            s_blockLevelInfo[(int)EBlockName.eBlock_Door, 1] = new BlockLevelInfo(5, 15);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Door, 2] = new BlockLevelInfo(15, 40);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Door, 3] = new BlockLevelInfo(25, 100);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Door, 4] = new BlockLevelInfo(50, 220);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Door, 5] = new BlockLevelInfo(60, 420);
+            s_blockLevelInfo[(int)EBlockName.SLIM, 0] = new BlockLevelInfo(2, 0); 
+            s_blockLevelInfo[(int)EBlockName.SLIM, 1] = new BlockLevelInfo(5, 15);
+            s_blockLevelInfo[(int)EBlockName.SLIM, 2] = new BlockLevelInfo(15, 40);
+            s_blockLevelInfo[(int)EBlockName.SLIM, 3] = new BlockLevelInfo(25, 100);
+            s_blockLevelInfo[(int)EBlockName.SLIM, 4] = new BlockLevelInfo(50, 220);
+            s_blockLevelInfo[(int)EBlockName.SLIM, 5] = new BlockLevelInfo(60, 420);
 
        
-            s_blockLevelInfo[(int)EBlockName.eBlock_Middle, 0] = new BlockLevelInfo(15, 0); 
-            s_blockLevelInfo[(int)EBlockName.eBlock_Middle, 1] = new BlockLevelInfo(20, 20);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Middle, 2] = new BlockLevelInfo(25, 80);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Middle, 3] = new BlockLevelInfo(35, 140);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Middle, 4] = new BlockLevelInfo(40, 290);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Middle, 5] = new BlockLevelInfo(60, 520);
+            s_blockLevelInfo[(int)EBlockName.BROAD, 0] = new BlockLevelInfo(15, 0); 
+            s_blockLevelInfo[(int)EBlockName.BROAD, 1] = new BlockLevelInfo(20, 20);
+            s_blockLevelInfo[(int)EBlockName.BROAD, 2] = new BlockLevelInfo(25, 80);
+            s_blockLevelInfo[(int)EBlockName.BROAD, 3] = new BlockLevelInfo(35, 140);
+            s_blockLevelInfo[(int)EBlockName.BROAD, 4] = new BlockLevelInfo(40, 290);
+            s_blockLevelInfo[(int)EBlockName.BROAD, 5] = new BlockLevelInfo(60, 520);
 
           
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD1, 0] = new BlockLevelInfo(25, 0); 
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD1, 1] = new BlockLevelInfo(30, 30);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD1, 2] = new BlockLevelInfo(35, 50);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD1, 3] = new BlockLevelInfo(45, 80);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD1, 4] = new BlockLevelInfo(70, 120);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD1, 5] = new BlockLevelInfo(100, 160);
+            s_blockLevelInfo[(int)EBlockName.BROAD_HARD, 0] = new BlockLevelInfo(25, 0); 
+            s_blockLevelInfo[(int)EBlockName.BROAD_HARD, 1] = new BlockLevelInfo(30, 30);
+            s_blockLevelInfo[(int)EBlockName.BROAD_HARD, 2] = new BlockLevelInfo(35, 50);
+            s_blockLevelInfo[(int)EBlockName.BROAD_HARD, 3] = new BlockLevelInfo(45, 80);
+            s_blockLevelInfo[(int)EBlockName.BROAD_HARD, 4] = new BlockLevelInfo(70, 120);
+            s_blockLevelInfo[(int)EBlockName.BROAD_HARD, 5] = new BlockLevelInfo(100, 160);
 
             
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD2, 0] = new BlockLevelInfo(25, 0);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD2, 1] = new BlockLevelInfo(30, 30);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD2, 2] = new BlockLevelInfo(35, 50);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD2, 3] = new BlockLevelInfo(45, 80);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD2, 4] = new BlockLevelInfo(70, 120);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD2, 5] = new BlockLevelInfo(100, 160);
+            s_blockLevelInfo[(int)EBlockName.BROAD_P, 0] = new BlockLevelInfo(25, 0);
+            s_blockLevelInfo[(int)EBlockName.BROAD_P, 1] = new BlockLevelInfo(30, 30);
+            s_blockLevelInfo[(int)EBlockName.BROAD_P, 2] = new BlockLevelInfo(35, 50);
+            s_blockLevelInfo[(int)EBlockName.BROAD_P, 3] = new BlockLevelInfo(45, 80);
+            s_blockLevelInfo[(int)EBlockName.BROAD_P, 4] = new BlockLevelInfo(70, 120);
+            s_blockLevelInfo[(int)EBlockName.BROAD_P, 5] = new BlockLevelInfo(100, 160);
 
 
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD3, 0] = new BlockLevelInfo(25, 0);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD3, 1] = new BlockLevelInfo(30, 30);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD3, 2] = new BlockLevelInfo(35, 50);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD3, 3] = new BlockLevelInfo(45, 80);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD3, 4] = new BlockLevelInfo(75, 120);
-            s_blockLevelInfo[(int)EBlockName.eBlock_TD3, 5] = new BlockLevelInfo(120, 200);
+            s_blockLevelInfo[(int)EBlockName.BROAD_ZIGZAG, 0] = new BlockLevelInfo(25, 0);
+            s_blockLevelInfo[(int)EBlockName.BROAD_ZIGZAG, 1] = new BlockLevelInfo(30, 30);
+            s_blockLevelInfo[(int)EBlockName.BROAD_ZIGZAG, 2] = new BlockLevelInfo(35, 50);
+            s_blockLevelInfo[(int)EBlockName.BROAD_ZIGZAG, 3] = new BlockLevelInfo(45, 80);
+            s_blockLevelInfo[(int)EBlockName.BROAD_ZIGZAG, 4] = new BlockLevelInfo(75, 120);
+            s_blockLevelInfo[(int)EBlockName.BROAD_ZIGZAG, 5] = new BlockLevelInfo(120, 200);
 
          
-            s_blockLevelInfo[(int)EBlockName.eBlock_Amm1, 0] = new BlockLevelInfo(45, 0);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Amm1, 1] = new BlockLevelInfo(60, 90);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Amm1, 2] = new BlockLevelInfo(80, 140);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Amm1, 3] = new BlockLevelInfo(120, 200);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Amm1, 4] = new BlockLevelInfo(150, 260);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Amm1, 5] = new BlockLevelInfo(200, 500);
+            s_blockLevelInfo[(int)EBlockName.SLIM_ZIGZAG, 0] = new BlockLevelInfo(45, 0);
+            s_blockLevelInfo[(int)EBlockName.SLIM_ZIGZAG, 1] = new BlockLevelInfo(60, 90);
+            s_blockLevelInfo[(int)EBlockName.SLIM_ZIGZAG, 2] = new BlockLevelInfo(80, 140);
+            s_blockLevelInfo[(int)EBlockName.SLIM_ZIGZAG, 3] = new BlockLevelInfo(120, 200);
+            s_blockLevelInfo[(int)EBlockName.SLIM_ZIGZAG, 4] = new BlockLevelInfo(150, 260);
+            s_blockLevelInfo[(int)EBlockName.SLIM_ZIGZAG, 5] = new BlockLevelInfo(200, 500);
 
 
           
-            s_blockLevelInfo[(int)EBlockName.eBlock_Cannon, 0] = new BlockLevelInfo(15, 0); 
-            s_blockLevelInfo[(int)EBlockName.eBlock_Cannon, 1] = new BlockLevelInfo(60, 200);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Cannon, 2] = new BlockLevelInfo(100, 540);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Cannon, 3] = new BlockLevelInfo(220, 1200);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Cannon, 4] = new BlockLevelInfo(350, 2400);
-            s_blockLevelInfo[(int)EBlockName.eBlock_Cannon, 5] = new BlockLevelInfo(500, 5000);
+            s_blockLevelInfo[(int)EBlockName.FINAL, 0] = new BlockLevelInfo(15, 0); 
+            s_blockLevelInfo[(int)EBlockName.FINAL, 1] = new BlockLevelInfo(60, 200);
+            s_blockLevelInfo[(int)EBlockName.FINAL, 2] = new BlockLevelInfo(100, 540);
+            s_blockLevelInfo[(int)EBlockName.FINAL, 3] = new BlockLevelInfo(220, 1200);
+            s_blockLevelInfo[(int)EBlockName.FINAL, 4] = new BlockLevelInfo(350, 2400);
+            s_blockLevelInfo[(int)EBlockName.FINAL, 5] = new BlockLevelInfo(500, 5000);
 
         }
     }

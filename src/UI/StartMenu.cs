@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Assets.Scripts;
 using System.IO;
 using UnityEngine.UI;
 
@@ -137,7 +136,7 @@ namespace UI
 
 		void OnPlayerConnected()
 		{
-			Game.Instance.m_leadbordKillsCount = UM_GameServiceManager.Instance.GetCurrentPlayerScore("leaderboard_best_murderer", UM_TimeSpan.ALL_TIME, UM_CollectionType.GLOBAL).LongScore;
+			Game.Instance.m_leadbordKillsCount = UM_GameServiceManager.Instance.GetCurrentPlayerScore("leaderboard_best_warrior", UM_TimeSpan.ALL_TIME, UM_CollectionType.GLOBAL).LongScore;
 			ShowPlayerPanel();
 		}
 

@@ -1,0 +1,13 @@
+// The host's part: the "Planet" scene's builder.
+using UnityEngine;
+using UI;
+
+namespace Player
+{
+	public static partial class Scenes
+	{
+		static void Planet()
+		{
+		}
+	}
+}

@@ -1,0 +1,8 @@
+public enum EPlaceState
+{
+	NEED_BUY,
+	READY,
+	TOWER,
+	ATTACKED,
+	CRUSH
+}

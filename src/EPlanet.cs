@@ -1,0 +1,6 @@
+public enum EPlanet
+{
+	EARTH,
+	FIRE,
+	COLD
+}
