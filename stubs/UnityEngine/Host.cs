@@ -41,6 +41,7 @@ namespace UnityEngine
         static string s_pendingScene;
         static AsyncOperation s_pendingOp;
         static int s_iFrame;
+        static bool s_bBuilding;
 
         public static TextWriter Output = Console.Out;
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -112,7 +113,13 @@ namespace UnityEngine
                 if (!root.m_kept) DestroyNow(root);
             SceneName = name;
             Log("[scene " + name + "]");
-            if (s_scenes.TryGetValue(name, out var build)) build();
+            if (!s_scenes.TryGetValue(name, out var build)) return;
+            // As a scene asset loads: every object with its field values first, then Awake and OnEnable.
+            s_bBuilding = true;
+            try { build(); }
+            finally { s_bBuilding = false; }
+            foreach (var b in s_behaviours.ToList())
+                if (!b.m_destroyed && b.gameObject.Running) Wake(b);
         }
 
         internal static AsyncOperation RequestScene(string name)
@@ -236,6 +243,7 @@ namespace UnityEngine
 
         static void Wake(MonoBehaviour b)
         {
+            if (s_bBuilding) return;
             if (!b.m_awoken)
             {
                 b.m_awoken = true;

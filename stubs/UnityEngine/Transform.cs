@@ -18,6 +18,7 @@ namespace UnityEngine
             dst.m_localPosition = m_localPosition;
             dst.m_localRotation = m_localRotation;
             dst.m_localScale = m_localScale;
+            if (this is RectTransform src && dst is RectTransform rt) rt.sizeDelta = src.sizeDelta;
         }
 
         public Transform parent
@@ -124,7 +125,7 @@ namespace UnityEngine
         public void GetWorldCorners(Vector3[] corners)
         {
             float w = sizeDelta.x / 2, h = sizeDelta.y / 2;
-            corners[0] = TransformPoint(new Vector3(-w, -h, 0) * 1);
+            corners[0] = TransformPoint(new Vector3(-w, -h, 0));
             corners[1] = TransformPoint(new Vector3(-w, h, 0));
             corners[2] = TransformPoint(new Vector3(w, h, 0));
             corners[3] = TransformPoint(new Vector3(w, -h, 0));
