@@ -64,6 +64,7 @@ namespace Player
 					break;
 				case "drag":
 					var vFrom = ScreenPos(target);
+					if (args.Length > 5) vFrom += new Vector3(float.Parse(args[4], CultureInfo.InvariantCulture), float.Parse(args[5], CultureInfo.InvariantCulture), 0);
 					var vBy = new Vector3(float.Parse(args[2], CultureInfo.InvariantCulture), float.Parse(args[3], CultureInfo.InvariantCulture), 0);
 					Host.SetMouse(vFrom);
 					Host.MouseDown(target, null);

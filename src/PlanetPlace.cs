@@ -59,6 +59,9 @@ public class PlanetPlace : MonoBehaviour {
 		foreach(StatePrefab pref in m_arStatePrefabs) {
 			if(pref.m_state == state) {
 				if(m_currStateObj != null) {
+					// Stops the old view at once: it would run on this frame with the place's
+					// tower already gone.
+					m_currStateObj.gameObject.SetActive(false);
 					GameObject.Destroy(m_currStateObj.gameObject);
 				}
 				

@@ -457,7 +457,7 @@ namespace Data
             // Integer division drops partial periods, and the timestamp is reset afterwards, so
             // leftover seconds toward the next princess are lost on every call.
             int iPrinces = (Game.Instance.Data.GetMoment() - planet.m_iOldPrincessGenTime) / planet.m_iPrincessGenRate;
-            if (planet.m_iCollectedPrinces + iPrinces > planet.m_iMaxPrincesCount)
+            if (planet.m_iCollectedPrinces + planet.m_iPrincessCount + iPrinces > planet.m_iMaxPrincesCount)
             {
                 // Clamps the count so collected plus waiting never exceeds the planet maximum.
                 planet.m_iPrincessCount = planet.m_iMaxPrincesCount - planet.m_iCollectedPrinces;
