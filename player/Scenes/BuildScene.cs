@@ -53,14 +53,6 @@ namespace Player
 			return block;
 		}
 
-		/// <summary>A prefab of a world effect (a sprite), as the ability effects are.</summary>
-		static Transform EffectPrefab(string name)
-		{
-			var go = Host.Prefab(name);
-			go.Add<SpriteRenderer>().sprite = new Sprite(name);
-			return go.transform;
-		}
-
 		/// <summary>A UI panel (a RectTransform with an image) under the canvas.</summary>
 		static RectTransform Panel(string name, Transform parent, float x, float y, float w, float h)
 		{
@@ -71,8 +63,7 @@ namespace Player
 		/// <summary>One ability button at the right edge: its count, cooldown fill, background and cast effect.</summary>
 		static AbilityBtn AbilityButton(string name, Transform panel, float y, EAbilityType eType, InGame inGame, Transform castEffect, string strAnchor)
 		{
-			var btn = Make.Button(name, panel, 440, y);
-			btn.gameObject.Add<ButtonSound>();
+			var btn = SoundButton(name, panel, 440, y);
 			var bg = Make.Image("Bg", btn.transform, 440, y, 60, 60);
 			var progress = Make.Image("Progress", btn.transform, 440, y, 60, 60);
 			var count = Make.Label("Count", btn.transform, 460, y - 20);
@@ -87,22 +78,11 @@ namespace Player
 			return ab;
 		}
 
-		/// <summary>
-		/// A UI point over the world spot where an ability's cast effect shows; it follows the camera.
-		/// </summary>
-		static void EffectAnchor(string name, Transform canvas, float x, float y)
-		{
-			var anchor = Make.Ui(name, canvas, x, y, 10, 10).Add<UiAnimAnchor>();
-			anchor.m_strName = name;
-			anchor.m_bIsUi = false;
-			anchor.m_bUpdate = true;
-		}
-
 		static void Build()
 		{
 			// Prefabs: the ability effects, then one block per name, by set.
-			var abilityEffect = EffectPrefab("AbilityEffect");
-			var castEffect = EffectPrefab("CastEffect");
+			var abilityEffect = Effect("AbilityEffect");
+			var castEffect = Effect("CastEffect");
 
 			var logic = Make.Obj("GameLogic").Add<GameLogic>();
 			logic.m_arBlocks01 = Make.Arr(
@@ -166,14 +146,12 @@ namespace Player
 			Make.Label("Hp", canvas, 60, 740).gameObject.Add<TowerSizeView>();
 			Make.Label("Gold", canvas, 60, 710).gameObject.Add<GoldView>().m_bSound = true;
 
-			var pauseBtn = SoundButton("Pause", canvas, 770, inGame, "OnShowPauseDlg");
-			pauseBtn.transform.position = new Vector3(440, 770, 0);
-			var planets = Make.Button("Planets", canvas, 440, 720);
-			planets.gameObject.Add<ButtonSound>();
+			var pauseBtn = SoundButton("Pause", canvas, 440, 770, inGame, "OnShowPauseDlg");
+			var planets = SoundButton("Planets", canvas, 440, 720);
 			planets.onClick.AddPersistentListener(planets.gameObject.Add<InSelectPlanet>(), "OnLoadPlanetScreen");
 
 			// The end-building button is wired to two calls, as the editor wires them.
-			var endBtn = SoundButton("EndBuild", canvas, 60, inGame, "OnPressEndBuild");
+			var endBtn = SoundButton("EndBuild", canvas, 240, 60, inGame, "OnPressEndBuild");
 			endBtn.onClick.AddPersistentListener(logic, "OnEndBuilding");
 			inGame.m_endBuildBtn = endBtn;
 
@@ -186,16 +164,17 @@ namespace Player
 			AbilityButton("FixTower", abilities, 400, EAbilityType.FIX_TOWER, inGame, castEffect, "FixTowerFx");
 			AbilityButton("SecondLife", abilities, 340, EAbilityType.SECOND_LIFE, inGame, castEffect, "SecondLifeFx");
 			float fSpawnScreenY = Screen.height / 2 + c_fSpawnHeight * Screen.height / (2 * cam.orthographicSize);
-			EffectAnchor("DestroyBlockFx", canvas, 240, fSpawnScreenY);
-			EffectAnchor("FixTowerFx", canvas, 240, Screen.height / 2);
-			EffectAnchor("SecondLifeFx", canvas, 240, fSpawnScreenY);
+			// UI points over the world spots where the cast effects show; they follow the camera.
+			Anchor(Make.Ui("DestroyBlockFx", canvas, 240, fSpawnScreenY, 10, 10), "DestroyBlockFx", false);
+			Anchor(Make.Ui("FixTowerFx", canvas, 240, Screen.height / 2, 10, 10), "FixTowerFx", false);
+			Anchor(Make.Ui("SecondLifeFx", canvas, 240, fSpawnScreenY, 10, 10), "SecondLifeFx", false);
 
 			// The pause dialog: its button blinks while it shows.
 			var pause = Panel("PauseDlg", canvas, 240, 400, 300, 300);
 			pause.gameObject.SetActive(false);
 			pause.gameObject.Add<PauseDlg>().m_pauseBtn = pauseBtn;
-			SoundButton("Resume", pause, 440, inGame, "OnShowPauseDlg");
-			SoundButton("Restart", pause, 360, inGame, "OnRestart");
+			SoundButton("Resume", pause, 240, 440, inGame, "OnShowPauseDlg");
+			SoundButton("Restart", pause, 240, 360, inGame, "OnRestart");
 			inGame.m_pauseDlg = pause;
 
 			// The results: gold gained, tower hp and height; exit, restart, share, leaderboards.
@@ -204,10 +183,10 @@ namespace Player
 			inGame.m_goldsAdd = Make.Label("GoldAdd", results, 240, 540);
 			inGame.m_hpAdd = Make.Label("HpAdd", results, 240, 500);
 			inGame.m_towerHeight = Make.Label("TowerHeight", results, 240, 460);
-			SoundButton("Exit", results, 380, inGame, "OnExit");
-			SoundButton("Restart", results, 320, inGame, "OnRestart");
-			SoundButton("Share", results, 260, inGame, "OnShared");
-			SoundButton("Leaderboards", results, 200, inGame, "ShowLeadbordsUi");
+			SoundButton("Exit", results, 240, 380, inGame, "OnExit");
+			SoundButton("Restart", results, 240, 320, inGame, "OnRestart");
+			SoundButton("Share", results, 240, 260, inGame, "OnShared");
+			SoundButton("Leaderboards", results, 240, 200, inGame, "ShowLeadbordsUi");
 			results.gameObject.SetActive(false);
 			inGame.m_compliteDlg = results;
 

@@ -161,16 +161,13 @@ namespace Player
 			var upper = Make.Ui("UpperMenu", canvas, 420, 700, 120, 200);
 			var um = upper.Add<UpperMenu>();
 			upper.Add<Animation>();
-			um.m_menuBtn = Make.Button("MenuBtn", upper.transform, 440, 760, um, "SwitchMenuState").transform;
-			um.m_menuBtn.gameObject.Add<ButtonSound>();
+			um.m_menuBtn = SoundButton("MenuBtn", upper.transform, 440, 760, um, "SwitchMenuState").transform;
 			Anchor(um.m_menuBtn.gameObject, "menu", false);
 			var menuDlg = Make.Ui("MenuDlg", upper.transform, 420, 640, 120, 160);
 			um.m_menuDlg = menuDlg.transform;
-			Make.Button("Back", menuDlg.transform, 420, 700, logic, "OnBack").gameObject.Add<ButtonSound>();
-			Make.Button("Shop", menuDlg.transform, 420, 640, logic, "OnShop").gameObject.Add<ButtonSound>();
-			var mute = Make.Button("Sound", menuDlg.transform, 420, 580).gameObject.Add<ButtonMuteSound>();
-			mute.m_on = new Sprite("sound_on");
-			mute.m_off = new Sprite("sound_off");
+			SoundButton("Back", menuDlg.transform, 420, 700, logic, "OnBack");
+			SoundButton("Shop", menuDlg.transform, 420, 640, logic, "OnShop");
+			MuteButton(menuDlg.transform, 420, 580);
 			menuDlg.SetActive(false);
 			upper.Add<PanelClip>().m_panel = menuDlg;
 
@@ -224,14 +221,6 @@ namespace Player
 			dlg.m_finger = finger;
 		}
 
-		/// <summary>A prefab of one object (an effect or a tower block).</summary>
-		static Transform Effect(string name)
-		{
-			var go = Host.Prefab(name);
-			go.Add<SpriteRenderer>();
-			return go.transform;
-		}
-
 		/// <summary>A place view's prefab: its view script (with the CanvasGroup it requires) and the tap effect.</summary>
 		static T View<T>(string name, Transform tap) where T : PlaceStateView
 		{
@@ -259,16 +248,6 @@ namespace Player
 			var go = WorldUi(Make.Button(name, parent, 0, y, target, method).gameObject, 1, 0.6f);
 			go.Add<Buble>();
 			return go.transform;
-		}
-
-		/// <summary>A named anchor for the finger and the flying coins: world objects as they are, overlay UI through the camera.</summary>
-		static UiAnimAnchor Anchor(GameObject go, string name, bool bWorld)
-		{
-			var anchor = go.Add<UiAnimAnchor>();
-			anchor.m_strName = name;
-			anchor.m_bIsUi = bWorld;
-			anchor.m_bUpdate = true;
-			return anchor;
 		}
 	}
 }

@@ -15,9 +15,9 @@ namespace Player
 			Make.Label("Gold", canvas, 240, 770).gameObject.Add<GoldView>();
 
 			// The tabs: the scene opens on the upgrades, so their tab cannot be pressed.
-			shop.m_upgradeBtn = ShopButton("Upgrades", canvas, 140, 720, shop, "OnShowUpgrades");
+			shop.m_upgradeBtn = SoundButton("Upgrades", canvas, 140, 720, shop, "OnShowUpgrades");
 			shop.m_upgradeBtn.interactable = false;
-			shop.m_abilitiesBtn = ShopButton("Abilities", canvas, 340, 720, shop, "OnShowAbilities");
+			shop.m_abilitiesBtn = SoundButton("Abilities", canvas, 340, 720, shop, "OnShowAbilities");
 
 			// The upgrades panel: a row for each block of StaticData's table.
 			shop.m_upgrades = Make.Ui("UpgradesPanel", canvas, 240, 420, 480, 560).transform;
@@ -31,7 +31,7 @@ namespace Player
 				item.m_progressPreview = Make.Image("Preview", row.transform, 190, y, 120, 12);
 				item.m_progress = Make.Image("Progress", row.transform, 190, y, 120, 12);
 				item.m_price = Make.Label("Price", row.transform, 310, y);
-				item.m_buyBtn = ShopButton("Buy", row.transform, 420, y, item, "OnPressBuy").transform;
+				item.m_buyBtn = SoundButton("Buy", row.transform, 420, y, item, "OnPressBuy").transform;
 				item.m_maxBtn = Make.Button("Max", row.transform, 420, y).transform;
 			}
 
@@ -47,23 +47,15 @@ namespace Player
 				item.m_eAbilityType = (EAbilityType)i;
 				item.m_countText = Make.Label("Count", row.transform, 80, y);
 				item.m_price = Make.Label("Price", row.transform, 280, y);
-				item.m_buyBtn = ShopButton("Buy", row.transform, 400, y, item, "OnPressBuy").image;
+				item.m_buyBtn = SoundButton("Buy", row.transform, 400, y, item, "OnPressBuy").image;
 			}
 
 			// 100 gold for a video; its disabled part counts the wait down.
-			shop.m_viewVideoBtn = ShopButton("Video", canvas, 340, 60, shop, "OnPressWatchVideo");
+			shop.m_viewVideoBtn = SoundButton("Video", canvas, 340, 60, shop, "OnPressWatchVideo");
 			shop.m_videoEnable = Make.Label("Enabled", shop.m_viewVideoBtn.transform, 340, 60, "+100").transform;
 			shop.m_videoDisable = Make.Label("Disabled", shop.m_viewVideoBtn.transform, 340, 60);
-			ShopButton("Back", canvas, 140, 60, shop, "OnBack");
+			SoundButton("Back", canvas, 140, 60, shop, "OnBack");
 			shop.m_loadingScreen = Loading(canvas);
-		}
-
-		/// <summary>A shop button at (x, y) with the click sound.</summary>
-		static UnityEngine.UI.Button ShopButton(string name, Transform parent, float x, float y, Object target, string method)
-		{
-			var btn = Make.Button(name, parent, x, y, target, method);
-			btn.gameObject.Add<ButtonSound>();
-			return btn;
 		}
 	}
 }

@@ -47,13 +47,11 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
         public static string SceneName { get; private set; }
         public static bool QuitRequested { get; internal set; }
-        public static int FrameCount { get { return s_iFrame; } }
 
         // Input for the coming frame, set by the player between frames.
         internal static Vector3 s_mouse = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-        internal static bool s_bMouseDown, s_bMouseUp, s_bMouseHeld;
+        internal static bool s_bMouseDown, s_bMouseUp;
         internal static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
-        internal static readonly HashSet<KeyCode> s_keysHeld = new HashSet<KeyCode>();
         internal static GameObject s_selected;
         static GameObject s_mouseTarget;
         static string s_mouseMessage;
@@ -82,7 +80,7 @@ namespace UnityEngine
         /// <summary>Mouse down for the next frame; the target (if any) gets OnMouseDown, the button is selected.</summary>
         public static void MouseDown(GameObject target, GameObject selected)
         {
-            s_bMouseDown = s_bMouseHeld = true;
+            s_bMouseDown = true;
             s_mouseTarget = target;
             s_mouseMessage = "OnMouseDown";
             s_selected = selected;
@@ -92,20 +90,13 @@ namespace UnityEngine
         public static void MouseUp(GameObject target, Button click)
         {
             s_bMouseUp = true;
-            s_bMouseHeld = false;
             s_mouseTarget = target;
             s_mouseMessage = "OnMouseUp";
             s_click = click;
             s_selected = click != null ? click.gameObject : null;
         }
 
-        public static void KeyDown(KeyCode key, bool bHold = false)
-        {
-            s_keysDown.Add(key);
-            if (bHold) s_keysHeld.Add(key); else s_keysHeld.Remove(key);
-        }
-
-        public static void KeyUp(KeyCode key) { s_keysHeld.Remove(key); }
+        public static void KeyDown(KeyCode key) { s_keysDown.Add(key); }
 
         public static void LoadScene(string name)
         {
@@ -146,8 +137,7 @@ namespace UnityEngine
             Time.s_fTime = 0;
             Time.timeScale = 1;
             s_keysDown.Clear();
-            s_keysHeld.Clear();
-            s_bMouseDown = s_bMouseUp = s_bMouseHeld = false;
+            s_bMouseDown = s_bMouseUp = false;
             s_selected = s_mouseTarget = null;
             s_click = null;
             PlayerPrefs.s_values = null;

@@ -22,9 +22,9 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return Host.s_mouse; } }
         public static bool GetMouseButtonDown(int button) { return button == 0 && Host.s_bMouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && Host.s_bMouseUp; }
-        public static bool GetMouseButton(int button) { return button == 0 && Host.s_bMouseHeld; }
         public static bool GetKeyDown(KeyCode key) { return Host.s_keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return Host.s_keysDown.Contains(key) || Host.s_keysHeld.Contains(key); }
+        /// <summary>A key is held for the one frame the player presses it.</summary>
+        public static bool GetKey(KeyCode key) { return Host.s_keysDown.Contains(key); }
     }
 
     public static class Screen
