@@ -8,6 +8,7 @@ public class InSelectPlanet : MonoBehaviour
 	/// </summary>
 	public void OnLoadPlanetScreen()
 	{
+		Game.Instance.InPause = false;
 		Game.Instance.m_onNeedLoadLevel.Invoke("Planet");
 	}
 

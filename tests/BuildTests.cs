@@ -378,10 +378,16 @@ namespace Tests
 		{
 			using var s = StartBuild(data => data.m_iCurrentPlanetPlace = 1);
 			DropAndWait(s);
-			Assert.Contains("[scene Planet]", s.Run("press Planets"));
+			Assert.Contains("[scene Planet]", s.Run("press Pause", "press Planets"));
 			Assert.Equal("Planet", Host.SceneName);
 			Assert.Equal(EPlaceState.READY, Game.Instance.Data.GetCurrentPlace().m_eState);
 			Assert.Null(Game.Instance.Data.GetCurrentPlace().m_tower);
+
+			// Leaving while paused ends the pause: the next build takes taps.
+			Host.LoadScene("Build");
+			s.Run("wait 0.5");
+			Assert.Null(s.Find("PauseDlg"));
+			DropOnTower(s);
 		}
 
 		[Fact]

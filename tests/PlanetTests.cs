@@ -146,6 +146,9 @@ namespace Tests
 				Assert.Equal("Knight", Txt(s, "Header"));
 				s.Run("press Next", "wait 0.1");
 				AtScreenPos(s, "Finger", "Begin/Place1/Bubble");
+				Assert.InRange(Rot(s, "Begin"), 240, 241);
+				var finger = s.Find("Finger").transform.position;
+				Assert.True(finger.x >= 0 && finger.x <= 480 && finger.y >= 0 && finger.y <= 800, "finger at " + finger);
 				s.Run("press Begin/Place1/Bubble", "wait 0.1");
 				Assert.Equal("Dwarf", Txt(s, "Header"));
 				s.Run("press Next");
