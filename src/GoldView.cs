@@ -12,6 +12,7 @@ public class GoldView : MonoBehaviour
 
 	Text m_text;
 	int m_iStartFontSize;
+	Color m_startColor;
 	AudioSource m_audio;
 	AudioClip[] m_clips = new AudioClip[5];
 
@@ -20,6 +21,7 @@ public class GoldView : MonoBehaviour
 	{
 	    m_text = GetComponent<Text>();
 		m_iStartFontSize = m_text.fontSize;
+		m_startColor = m_text.color;
 		// The listener is added with true, and OnEnable also sets the text, so the label shows the
 		// current value when it starts.
 		Game.Instance.m_iGold.AddListener(OnChangeGold, true);
@@ -80,7 +82,7 @@ public class GoldView : MonoBehaviour
 	{
 		if (m_text != null)
 		{
-			var curColor = m_text.color;
+			var curColor = m_startColor;
 			m_text.color = Color.red;
 			// The font grows by 5 points and shrinks one point every 0.05 s, about 0.2 s in all,
 			// before the color is put back.

@@ -18,7 +18,7 @@ public class LogoTap : MonoBehaviour
 
     void OnMouseDown()
     {
-        Vector3 touch = GetComponent<Rigidbody2D>().centerOfMass;
+        Vector3 touch = GetComponent<Rigidbody2D>().worldCenterOfMass;
         Vector3 tmpMousPos = Camera.main.ScreenToWorldPoint( Input.mousePosition);
         touch.z = 0;
         tmpMousPos.z = 0;

@@ -399,13 +399,17 @@ namespace Tests
 		}
 
 		[Fact]
-		public void LeaderboardsFromResults_ShowTheSubmittedHeight()
+		public void LeaderboardsFromResults_ShowTheSubmittedHeight_ATallOneAddsToTheTotalHeightAchievement()
 		{
-			using var s = StartBuild();
+			// Earlier games came to 100 m, and the achievement holds them.
+			using var s = StartBuild(d => { PlayerPrefs.SetInt("sumheight", 100); UM_GameServiceManager.Instance.IncrementAchievement("achievement_persistent", 100 / 1000000f); });
+			Game.Instance.m_fMaxTowerHeight.Value = 9;
 			BuildToResults(s, 1);
 			var log = s.Run("press Leaderboards");
 			Assert.Contains("GameServices: leaderboards (1)", log);
-			Assert.Contains("  leaderboard_tower_height = " + Number(s, "TowerHeight"), log);
+			Assert.Contains("  leaderboard_tower_height = 15", log);
+			Assert.Equal(115, PlayerPrefs.GetInt("sumheight", 0));
+			Assert.Equal(115 / 1000000f, UM_GameServiceManager.Instance.GetAchievementProgress("achievement_persistent"), 9);
 		}
 
 		[Fact]

@@ -140,8 +140,9 @@ namespace Tests
 			Place p = null;
 			using (var s = Play(d => { Unplayed(7, "tower_first_attack", "first_attack_knight", "first_attack_knight_complite"); p = Tower(1); }))
 			{
-				// Before bit 1 a tower is raided at once and places for sale are hidden.
+				// Before bit 1 a tower is raided at once, from now on, and places for sale are hidden.
 				Assert.Equal(EPlaceState.ATTACKED, p.m_eState);
+				Assert.InRange(p.m_tower.m_iHp, 19, 20);
 				Assert.Equal(0f, s.Get<CanvasGroup>("Begin/Place0/ForSale(Clone)").alpha);
 				Assert.Equal("Knight", Txt(s, "Header"));
 				s.Run("press Next", "wait 0.1");
@@ -197,9 +198,28 @@ namespace Tests
 				Assert.Equal("second_on", s.Get<Image>("SelectSecond").sprite.name);
 				Assert.Equal("begin_off", s.Get<Image>("SelectBegin").sprite.name);
 
-				// A short slide springs back; a far one goes to the neighbour on that side.
-				s.Run("drag Second -200 0", "wait 1");
+				// A short slide springs back, a tap on the way too; a far one goes to the neighbour on that side.
+				s.Run("drag Second -200 0", "tap Second", "wait 1");
 				Assert.Equal("Second", D.m_playerContext.m_strCurrentPlanet);
+				Assert.Equal(10f, Camera.main.transform.position.x, 2);
+				// Two slides released while moving, the second while the first's glide runs: the camera follows the
+				// finger, then glides on with no pull from the first, then comes back.
+				var second = s.Find("Second");
+				var vAt = Shell.ScreenPos(second);
+				for (int r = 0; r < 2; r++)
+				{
+					Host.MouseDown(second, null);
+					for (int i = 0; i <= 5; i++)
+					{
+						Host.SetMouse(vAt - new Vector3(20 * i, 0, 0));
+						if (i == 5) Host.MouseUp(second, null);
+						float fLast = Camera.main.transform.position.x;
+						Host.Frame();
+						Assert.True(Camera.main.transform.position.x >= fLast);
+					}
+					s.Run("wait 0.06");
+				}
+				s.Run("wait 1");
 				Assert.Equal(10f, Camera.main.transform.position.x, 2);
 				s.Run("drag Second -460 0", "wait 0.6");
 				Assert.Equal("Frozen", D.m_playerContext.m_strCurrentPlanet);
@@ -267,6 +287,9 @@ namespace Tests
 				s.Run("wait 0.3");
 				Assert.Equal(Color.white, gold.color);
 				Assert.Equal(14, gold.fontSize);
+				// Presses during the pulse end white too.
+				s.Run("press Begin/Place2/Buy", "press Begin/Place2/Buy", "press Begin/Place2/Buy", "wait 0.3");
+				Assert.Equal(Color.white, gold.color);
 			}
 		}
 
@@ -303,7 +326,9 @@ namespace Tests
 				Assert.Equal(54, Gold);
 				s.Run("wait 0.4");
 				Assert.False(coins.activeSelf);
-				Assert.Equal(UiAnimAnchor.m_arElements["gold"].y, coins.transform.position.y, 2);
+				// The coins land on the gold label.
+				var vCoins = Camera.main.WorldToScreenPoint(coins.transform.position);
+				Assert.Equal(s.Find("Gold").transform.position, new Vector3(vCoins.x, vCoins.y, 0));
 
 				p.m_tower.m_iOldGoldsGenTime -= 1000;
 				s.Run("wait 0.1");
@@ -326,7 +351,10 @@ namespace Tests
 				int iHero = p.m_tower.m_iHeroHp;
 				Assert.InRange(iHero, 4, 14);
 				Assert.Equal(iHero.ToString(), Txt(s, "Begin/Place1/Knights/KnightHp"));
-				Assert.Equal("20", Txt(s, "Begin/Place1/Hp"));
+				// The raid began at the start of the 3 s since the last check, and has hit for 1 hp a second since.
+				int iAgo = D.GetMoment() - p.m_iStateTime;
+				Assert.InRange(iAgo, 3, 4);
+				Assert.Equal((20 - iAgo).ToString(), Txt(s, "Begin/Place1/Hp"));
 				for (int i = 1; i < iHero; i++) s.Run("press Begin/Place1/Bubble");
 				Assert.Equal("1", Txt(s, "Begin/Place1/KnightHp"));
 				s.Run("press Begin/Place1/Bubble", "wait 0.1");
@@ -430,6 +458,10 @@ namespace Tests
 				s.Run("wait 0.1");
 				Assert.Equal(EPlaceState.READY, p2.m_eState);
 				Assert.NotNull(s.Find("Begin/Place2/Ready(Clone)"));
+
+				// Long past its cooldown the price stays at 1 gold.
+				p2.m_iStateTime -= 2000;
+				Assert.Equal(1, D.CalcTowerCrushedPrice(p2));
 			}
 		}
 
@@ -474,7 +506,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Rules_EachBoostLastsItsSpanAndRaidsComeBackOneCheckAfterTheLast()
+		public void Rules_EachBoostLastsItsSpanAndARaidCanBeginWhenTheLastEnds()
 		{
 			Place p = null;
 			using (var s = Play(d => { p = Tower(1); Begin.m_fAttackChansePerSecond = 100;
@@ -487,11 +519,11 @@ namespace Tests
 				p.m_iOldCheckTime -= 3;
 				s.Run("wait 0.1");
 				Assert.Equal(0, p.m_tower.m_iDonats);
-				Assert.Equal(EPlaceState.TOWER, p.m_eState);
 				Assert.Null(s.Find("Begin/Place1/Shield(Clone)"));
-				p.m_iOldCheckTime -= 3;
-				s.Run("wait 0.1");
+				// The 2 s since the last boost ended were open to raids: this one began at its end.
 				Assert.Equal(EPlaceState.ATTACKED, p.m_eState);
+				Assert.Equal(p.m_tower.m_iEndDonatsMoment, p.m_iStateTime);
+				Assert.InRange(D.GetMoment() - p.m_iStateTime, 2, 3);
 			}
 		}
 	}

@@ -108,8 +108,12 @@ namespace Tests
 			{
 				var logo = s.Find("Logo").transform;
 				var vStart = logo.position;
-				var log = s.Run("tap Logo");
-				Assert.NotEqual(vStart, logo.position);
+				// A tap left of its centre pushes it to the right.
+				Host.SetMouse(Player.Shell.ScreenPos(logo.gameObject) - new Vector3(40, 0, 0));
+				Host.MouseDown(logo.gameObject, null);
+				var log = s.Run("wait 0.1");
+				Assert.True(logo.position.x > vStart.x);
+				Assert.Equal(vStart.y, logo.position.y, 3);
 				Assert.DoesNotContain("OpenURL", log);
 				log = s.Run("tap Logo", "tap Logo", "tap Logo", "tap Logo", "tap Logo", "tap Logo", "tap Logo");
 				Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "OpenURL https://play.google.com"));
@@ -117,7 +121,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void RaycastFromTheCameraHitsTheColliderInFrontUnlessIgnoredAndRestoresLayers()
+		public void RaycastBetweenTwoPointsHitsTheColliderInFrontUnlessIgnoredAndRestoresLayers()
 		{
 			using (var s = new Session())
 			{
@@ -128,10 +132,12 @@ namespace Tests
 				var back = Player.Make.Box("Back", null, 0, 0, 1, 1);
 
 				RaycastHit hit;
-				Assert.True(Utils.Raycast.Cast(Vector3.zero, Vector3.zero, out hit, 100, new Transform[0]));
+				var vFrom = new Vector3(0, 0, -10);
+				Assert.True(Utils.Raycast.Cast(vFrom, Vector3.zero, out hit, 100, new Transform[0]));
 				Assert.Equal("Front", hit.transform.name);
-				Assert.True(Utils.Raycast.Cast(Vector3.zero, Vector3.zero, out hit, 100, front.transform));
+				Assert.True(Utils.Raycast.Cast(vFrom, Vector3.zero, out hit, 100, front.transform));
 				Assert.Equal("Back", hit.transform.name);
+				Assert.False(Utils.Raycast.Cast(new Vector3(3, 0, -10), new Vector3(3, 0, 0), out hit, 100, new Transform[0]));
 				Assert.Equal(0, front.layer);
 				Assert.Equal(5, child.layer);
 			}

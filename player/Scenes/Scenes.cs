@@ -53,7 +53,7 @@ namespace Player
 		{
 			var anchor = go.Add<UiAnimAnchor>();
 			anchor.m_strName = name;
-			anchor.m_bIsUi = bWorld;
+			anchor.m_bIsUi = !bWorld;
 			anchor.m_bUpdate = true;
 			return anchor;
 		}

@@ -46,13 +46,13 @@ namespace Data
                 string path = Application.persistentDataPath + @"\save.xml";
                 if ( !System.IO.File.Exists(path)) return null;
                 XmlSerializer serializer = new XmlSerializer(typeof(GameData));
-                // The stream is closed only after a successful Deserialize; if it throws, the
-                // catch leaves it open.
-                var stream = new FileStream(path, FileMode.Open);
-                if (stream == null ) return null;
-                gameData = (GameData)serializer.Deserialize(stream);
-                stream.Close();
-                return gameData;
+                using (var stream = new FileStream(path, FileMode.Open))
+                {
+                    if (stream == null ) return null;
+                    gameData = (GameData)serializer.Deserialize(stream);
+                    stream.Close();
+                    return gameData;
+                }
             }
             catch (Exception e)
             {
@@ -345,7 +345,7 @@ namespace Data
                     if ( pause )
                     {
                         place.m_iTowerHpWhenStartAttack = place.m_tower.m_iHp;
-                        ChangeState(place, EPlaceState.ATTACKED, (int)(0));
+                        ChangeState(place, EPlaceState.ATTACKED);
                     }
                     else if (place.m_iOldCheckTime == 0)
                     {
@@ -390,7 +390,7 @@ namespace Data
                             float fRand = UnityEngine.Random.value * 100.0f;
                             if (fRand < planet.m_fAttackChansePerSecond)
                             {
-                                iAttackMoment = place.m_iOldCheckTime + i;
+                                iAttackMoment = place.m_iOldCheckTime - dt + i;
                                 break;
                             }
                         }
@@ -398,7 +398,7 @@ namespace Data
                         if (iAttackMoment > 0)
                         {
                             place.m_iTowerHpWhenStartAttack = place.m_tower.m_iHp;
-                            ChangeState(place, EPlaceState.ATTACKED, (int)(place.m_iOldCheckTime - iAttackMoment));
+                            ChangeState(place, EPlaceState.ATTACKED, iAttackMoment);
                             place.m_tower.m_iHp = place.m_iTowerHpWhenStartAttack - (int)((GetMoment() - place.m_iStateTime) * planet.m_fHerosPower);
                             if (place.m_tower.m_iHp > place.m_tower.m_iMaxHp)
                             {
@@ -409,7 +409,7 @@ namespace Data
                             {
                                 // Estimates when the tower hit zero by converting the overshoot
                                 // back through hero power.
-                                int moment = GetMoment() - (int)(-place.m_tower.m_iHp * planet.m_fHerosPower);
+                                int moment = GetMoment() - (int)(-place.m_tower.m_iHp / planet.m_fHerosPower);
                                 place.m_tower.m_iHp = 0;
                                 if (pause) continue;
                                 ChangeState(place, EPlaceState.CRUSH, moment);
@@ -508,7 +508,7 @@ namespace Data
                 ChangeState(place, EPlaceState.TOWER);
             }
 
-            if(UM_GameServiceManager.Instance.ConnectionSate == UM_ConnectionState.CONNECTED)
+            if(place.m_tower.m_iHeroHp <= 0 && UM_GameServiceManager.Instance.ConnectionSate == UM_ConnectionState.CONNECTED)
             {
                 Game.Instance.m_leadbordKillsCount += 1;
 
@@ -526,8 +526,7 @@ namespace Data
         }
 
         /// <summary>
-        /// A non-negative iMoment sets the state time only briefly: the end of this method always
-        /// overwrites m_iStateTime with now.
+        /// A non-negative iMoment is the moment the new state began; else it begins now.
         /// </summary>
         public void ChangeState(Place place, EPlaceState state, int iMoment = -1)
         {
@@ -573,7 +572,6 @@ namespace Data
                 place.m_tower.m_iHeroHp = UnityEngine.Random.Range(4, 15);
             }
 
-            place.m_iStateTime = GetMoment();
             place.m_iOldCheckTime = GetMoment();
 
             Game.Instance.m_onChangePlaceState.Invoke(place);
@@ -643,7 +641,7 @@ namespace Data
                         {
                             place.m_tower.m_iDonats--;
                             place.m_tower.m_iBuyDonatsMoment += StaticData.s_timeAddedByOneDonat;
-                            place.m_tower.m_iEndDonatsMoment = GetMoment();
+                            place.m_tower.m_iEndDonatsMoment = place.m_tower.m_iBuyDonatsMoment;
                             continue;
                         }
                     }
@@ -724,9 +722,9 @@ namespace Data
 
         public int CalcTowerCrushedPrice(Place place)
         {
-            // Remaining crushed cooldown in seconds; once it has passed the price can drop to 1 or
-            // below.
+            // Remaining crushed cooldown in seconds; once it has passed the price stays at 1.
             int lastKd = (place.m_iStateTime + place.m_iMaxTowerCrushedCooldown) - Game.Instance.Data.GetMoment();
+            if (lastKd < 0) lastKd = 0;
             // s_crushedTowerMoneyPerSec 0.1 makes 600 s left cost 61 gold.
             return (int)(lastKd * StaticData.s_crushedTowerMoneyPerSec) + 1;
         }

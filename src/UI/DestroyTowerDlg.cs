@@ -15,10 +15,12 @@ namespace UI {
 			m_activePlace = place;
 			Game.Instance.Data.Pause(true);
 			int iCost = Game.Instance.Data.GetDestroyPrice(place);
-			// The price is turned red if the player cannot afford it, and is never reset to
-			// another colour here.
+			// The price is turned red if the player cannot afford it, else it keeps its first colour.
+			if(m_costColor == null) m_costColor = m_cost.color;
 			if(Game.Instance.m_iGold.Value < iCost) {
 				m_cost.color = Color.red;
+			} else {
+				m_cost.color = m_costColor.Value;
 			}
 			m_cost.text = iCost.ToString();
 		}
@@ -46,5 +48,6 @@ namespace UI {
 		}
 
 		private Data.Place m_activePlace;
+		private Color? m_costColor;
 	}
 }

@@ -72,7 +72,7 @@ namespace UI
 
 
 			XmlSerializer serializer = new XmlSerializer(typeof(Dialogs));
-			FileStream stream = new FileStream( Application.streamingAssetsPath + "\\dialogs.xml",  FileMode.Create);
+			FileStream stream = new FileStream( Application.streamingAssetsPath + "/dialogs.xml",  FileMode.Create);
 			serializer.Serialize(stream, s_dialogs);
 			stream.Close();
 		}

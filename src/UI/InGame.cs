@@ -55,8 +55,8 @@ namespace UI
 				{
 					s_iAdsShowCount = 3;
 					GoogleMobileAd.ShowInterstitialAd();
-					RestartLevel();
 				}
+				RestartLevel();
 			}
 			else
 			{
@@ -247,15 +247,15 @@ namespace UI
 					iSumHeight += iCurrTowerHeight;
 					PlayerPrefs.SetInt("sumheight", iSumHeight);
 					PlayerPrefs.Save();
-					// Progress is scaled by 1e6 but the new value is divided by 1e6. Example: 50 m
-					// in total gives 0.00005.
+					// Progress is the total height over 1e6 m, e.g. 50 m in total gives 0.00005; only
+					// the part not yet counted is added.
 					float curentProgress = SA_Singleton<UM_GameServiceManager>.Instance
-							.GetAchievementProgress("achievement_persistent") * 1000000f;
+							.GetAchievementProgress("achievement_persistent");
 					float addProgress = iSumHeight / 1000000f;
 					if (addProgress > curentProgress)
 					{
 						SA_Singleton<UM_GameServiceManager>.Instance
-						.IncrementAchievement("achievement_persistent", addProgress);
+						.IncrementAchievement("achievement_persistent", addProgress - curentProgress);
 					}
 				}
 				

@@ -42,6 +42,10 @@ namespace UI
             if (m_bMouseDown)
                 return;
 
+            // The press takes the camera over from a running flick or return; if that left the
+            // camera off the planet, the release brings it back.
+            StopAllCoroutines();
+
             m_bMouseDown = true;
             m_vMousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
@@ -53,7 +57,7 @@ namespace UI
             m_vNewCamPos = m_vStartCamPos;
             m_fCurrSpeed = 0.0f;
 
-            m_bNeedAnimate = false;
+            m_bNeedAnimate = m_vStartCamPos.x != m_planet.transform.position.x;
         }
 
         void OnMouseUp()

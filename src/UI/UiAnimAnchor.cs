@@ -46,9 +46,9 @@ namespace UI
             {
                 Vector3 vPos = Vector3.zero;
 
-                // UI elements keep their transform position; other objects are converted with
-                // ScreenToWorldPoint.
-                if (m_bIsUi)
+                // UI elements are at screen points and are converted with ScreenToWorldPoint; other
+                // objects keep their transform position.
+                if (!m_bIsUi)
                     vPos = transform.position;
                 else
                     vPos = Camera.main.ScreenToWorldPoint(transform.position);
@@ -74,7 +74,7 @@ namespace UI
             {
                 Vector3 vPos = Vector3.zero;
 
-                if (m_bIsUi)
+                if (!m_bIsUi)
                     vPos = transform.position;
                 else
                     vPos = Camera.main.ScreenToWorldPoint(transform.position);

@@ -34,8 +34,8 @@ namespace Utils
                 Utils.Layers.SetLayerReqursive(o, IgnoredLayerId);
             }
 
-            // The ray starts at the main camera along its forward direction.
-            var bRes = Physics.Raycast(Camera.main.GetComponent<Camera>().transform.position, Camera.main.GetComponent<Camera>().transform.forward, out hitInfo, fDist, IgnoredMask);
+            // The ray starts at vFrom and points toward vTo.
+            var bRes = Physics.Raycast(vFrom, vTo - vFrom, out hitInfo, fDist, IgnoredMask);
 
 
             // Restores the layers on every path; this must happen before returning.

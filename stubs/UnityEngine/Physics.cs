@@ -18,7 +18,7 @@ namespace UnityEngine
         [NonSerialized] internal bool m_bSleeping;
         [NonSerialized] internal HashSet<Collider2D> m_contacts = new HashSet<Collider2D>();
 
-        public Vector2 centerOfMass { get { return Vector2.zero; } }
+        public Vector2 worldCenterOfMass { get { return transform.position; } }
         public bool IsSleeping() { return m_bSleeping; }
 
         public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force)
