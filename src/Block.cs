@@ -47,7 +47,7 @@ public class Block : MonoBehaviour
 
 	void ShowAbilityEffect()
 	{
-		Transform inst = Instantiate(m_abilityEffect, transform.position, Quaternion.identity) as Transform;
+		Transform inst = Instantiate(m_abilityEffect, transform.position, Quaternion.identity);
 		Destroy(inst.gameObject, 2.0f);
 	}
 

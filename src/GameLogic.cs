@@ -189,9 +189,9 @@ public class GameLogic : MonoBehaviour
 		Block res = null;
 		
 		if(bEnd)
-			res = (Block)Instantiate(m_endBlock);
+			res = Instantiate(m_endBlock);
 		else
-			res = (Block)Instantiate(arBlocks[iIndex]);
+			res = Instantiate(arBlocks[iIndex]);
 		
 		// выставляем его невидимым
 		res.SetActive(false);

@@ -24,7 +24,7 @@ public class LogoTap : MonoBehaviour
         tmpMousPos.z = 0;
         Vector3 force = touch - tmpMousPos;
         // Pushes the body away from the tap point, scaled by three, as a single impulse.
-        GetComponent<Rigidbody2D>().AddForceAtPosition((Vector2)(force * 3), (Vector2)tmpMousPos, ForceMode2D.Impulse);
+        GetComponent<Rigidbody2D>().AddForceAtPosition(force * 3, tmpMousPos, ForceMode2D.Impulse);
 
         // Counts down across all logos because the field is static; the sixth tap takes it below
         // zero.

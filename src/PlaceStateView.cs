@@ -87,13 +87,13 @@ public class PlaceStateView : MonoBehaviour
 	protected void SpawnTapEffect(Vector3 vPos)
 	{
 		// Zeroes z so the effect sits on the z = 0 plane whatever depth ScreenToWorldPoint gave.
-		Transform tr = Instantiate(m_tapEffect, vPos - new Vector3(0, 0, vPos.z), Quaternion.identity) as Transform;
+		Transform tr = Instantiate(m_tapEffect, vPos - new Vector3(0, 0, vPos.z), Quaternion.identity);
 		Destroy(tr.gameObject, 1.5f);
 	}
 
 	protected void SpawnTapEffect(Vector3 vPos, Transform prefab, float fDestroyAfter = 1.5f)
 	{
-		Transform tr = Instantiate(prefab, vPos - new Vector3(0, 0, vPos.z), Quaternion.identity) as Transform;
+		Transform tr = Instantiate(prefab, vPos - new Vector3(0, 0, vPos.z), Quaternion.identity);
 		Destroy(tr.gameObject, fDestroyAfter);
 	}
 }

@@ -136,9 +136,9 @@ public class Planet : MonoBehaviour
 		}
 
 		if(m_planet.m_iPrincessCount > 0) {
-			m_oldState = Instantiate(m_stateHavePref) as Transform;
+			m_oldState = Instantiate(m_stateHavePref);
 		} else {
-			m_oldState = Instantiate(m_stateRegenPref) as Transform;
+			m_oldState = Instantiate(m_stateRegenPref);
 		}
 		m_oldState.parent = m_castle;
 		m_oldState.localPosition = Vector3.zero;

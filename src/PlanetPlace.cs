@@ -78,7 +78,7 @@ public class PlanetPlace : MonoBehaviour {
 			return;
 		}
 
-		Transform inst = (Transform)Instantiate(pref);
+		Transform inst = Instantiate(pref);
 		inst.GetComponent<PlaceStateView>().Init(m_place);
 		inst.parent = transform;
 		inst.localPosition = Vector3.zero;

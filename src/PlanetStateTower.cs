@@ -220,7 +220,7 @@ public class PlanetStateTower : PlaceStateView
 
 		if(m_place.m_eState == EPlaceState.CRUSH)
 		{
-			Transform tr = Instantiate(m_explosionEffect, transform.position, transform.rotation) as Transform;
+			Transform tr = Instantiate(m_explosionEffect, transform.position, transform.rotation);
 			Destroy(tr.gameObject, 2);
 		}
 

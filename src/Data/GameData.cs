@@ -129,13 +129,13 @@ namespace Data
                 planetBegin.m_iMaxPrincesCount = 5;
                 planetBegin.m_iGoldGenRate = 5;
 
-                planetBegin.m_arPlaces.Add( new Place() { m_iIndex = 0, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 25, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = (int)(60*3)});
+                planetBegin.m_arPlaces.Add( new Place() { m_iIndex = 0, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 25, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = 60*3});
                 // Place 1 starts READY, so the first world has one free build spot and princess
                 // generation can run at once.
-                planetBegin.m_arPlaces.Add( new Place() { m_iIndex = 1, m_eState = EPlaceState.READY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 50, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = (int)(60*10)});
-                planetBegin.m_arPlaces.Add( new Place() { m_iIndex = 2, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 70, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = (int)(60*20) });
-                planetBegin.m_arPlaces.Add( new Place() { m_iIndex = 3, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 100, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = (int)(60*30) });
-                planetBegin.m_arPlaces.Add( new Place() { m_iIndex = 4, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 170, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = (int)(60*35) });
+                planetBegin.m_arPlaces.Add( new Place() { m_iIndex = 1, m_eState = EPlaceState.READY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 50, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = 60*10});
+                planetBegin.m_arPlaces.Add( new Place() { m_iIndex = 2, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 70, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = 60*20 });
+                planetBegin.m_arPlaces.Add( new Place() { m_iIndex = 3, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 100, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = 60*30 });
+                planetBegin.m_arPlaces.Add( new Place() { m_iIndex = 4, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 170, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = 60*35 });
 
                 m_arPlanets.Add(planetBegin);
             }
@@ -152,9 +152,9 @@ namespace Data
                 planetSecond.m_iMaxPrincesCount = 3;
                 planetSecond.m_iGoldGenRate = 3;
 
-                planetSecond.m_arPlaces.Add(new Place() { m_iIndex = 0, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 350, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = (int)(60*60) });
-                planetSecond.m_arPlaces.Add(new Place() { m_iIndex = 1, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 250, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = (int)(60*80) });
-                planetSecond.m_arPlaces.Add(new Place() { m_iIndex = 2, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 700, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = (int)(60*90) });
+                planetSecond.m_arPlaces.Add(new Place() { m_iIndex = 0, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 350, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = 60*60 });
+                planetSecond.m_arPlaces.Add(new Place() { m_iIndex = 1, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 250, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = 60*80 });
+                planetSecond.m_arPlaces.Add(new Place() { m_iIndex = 2, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 700, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = 60*90 });
 
                 m_arPlanets.Add(planetSecond);
             }
@@ -171,9 +171,9 @@ namespace Data
                 planetFrozen.m_iMaxPrincesCount = 3;
                 planetFrozen.m_iGoldGenRate = 1;
 
-                planetFrozen.m_arPlaces.Add(new Place() { m_iIndex = 0, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 3500, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = (int)(60*240) });
-                planetFrozen.m_arPlaces.Add(new Place() { m_iIndex = 1, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 2000, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = (int)(60*300)});
-                planetFrozen.m_arPlaces.Add(new Place() { m_iIndex = 2, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 7000, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = (int)(60*360)});
+                planetFrozen.m_arPlaces.Add(new Place() { m_iIndex = 0, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 3500, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = 60*240 });
+                planetFrozen.m_arPlaces.Add(new Place() { m_iIndex = 1, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 2000, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = 60*300});
+                planetFrozen.m_arPlaces.Add(new Place() { m_iIndex = 2, m_eState = EPlaceState.NEED_BUY, m_iStateTime = 0, m_tower = null, m_iGoldCost = 7000, m_fDonatPriceMult = 1.0f, m_iMaxTowerCrushedCooldown = 60*360});
 
                 m_arPlanets.Add(planetFrozen);
             }
@@ -522,7 +522,7 @@ namespace Data
         {
             // Looks up hp by block type and the player's current level; the level must stay below
             // s_iMaxBlockLevel.
-            return Data.StaticData.s_blockLevelInfo[(int)name, (int)m_playerContext.m_arBlocksLevel[(int)name]].m_iHp;
+            return Data.StaticData.s_blockLevelInfo[(int)name, m_playerContext.m_arBlocksLevel[(int)name]].m_iHp;
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace UI
 			
 			Vector3 vAnchorPos;
 			if(m_ingameMenu.OnPressUseAbility(m_eType) && UiAnimAnchor.GetPos(m_effectAnchoreName, out vAnchorPos)) {
-				Transform inst = Instantiate(m_castEffect, new Vector3(vAnchorPos.x, vAnchorPos.y, 0), Quaternion.identity) as Transform;
+				Transform inst = Instantiate(m_castEffect, new Vector3(vAnchorPos.x, vAnchorPos.y, 0), Quaternion.identity);
 				Destroy(inst.gameObject, 2.0f);
 			}
 		}

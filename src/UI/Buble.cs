@@ -43,7 +43,7 @@ namespace UI
 					// none.
 					transform.localScale = new Vector3(-1, 1, 1);
 					if(m_bIsIcon) {
-						((Transform)transform.GetChild(0)).transform.localScale  = transform.localScale;
+						transform.GetChild(0).localScale  = transform.localScale;
 					}
 					if(m_canvas != null) {
 						m_canvas.transform.localScale = new Vector3(-m_vCanvasScale.x, m_vCanvasScale.y, m_vCanvasScale.z);
@@ -54,7 +54,7 @@ namespace UI
 				if(transform.localRotation.eulerAngles.z < 180.0f) {
 					transform.localScale = new Vector3(-1, -1, 1);
 					if(m_bIsIcon) {
-						((Transform)transform.GetChild(0)).transform.localScale  = transform.localScale;
+						transform.GetChild(0).localScale  = transform.localScale;
 					}
 					if(m_canvas != null) {
 						m_canvas.transform.localScale = new Vector3(-m_vCanvasScale.x, -m_vCanvasScale.y, m_vCanvasScale.z);
@@ -65,7 +65,7 @@ namespace UI
 				if(transform.localRotation.eulerAngles.z < 270.0f) {
 					transform.localScale = new Vector3(1, -1, 1);
 					if(m_bIsIcon) {
-						((Transform)transform.GetChild(0)).transform.localScale  = transform.localScale;
+						transform.GetChild(0).localScale  = transform.localScale;
 					}
 					if(m_canvas != null) {
 						m_canvas.transform.localScale = new Vector3(m_vCanvasScale.x, -m_vCanvasScale.y, m_vCanvasScale.z);
@@ -76,7 +76,7 @@ namespace UI
 				if(transform.localRotation.eulerAngles.z < 360.0f) {
 					transform.localScale = new Vector3(1, 1, 1);
 					if(m_bIsIcon) {
-						((Transform)transform.GetChild(0)).transform.localScale  = transform.localScale;
+						transform.GetChild(0).localScale  = transform.localScale;
 					}
 					if(m_canvas != null) {
 						m_canvas.transform.localScale = m_vCanvasScale;
