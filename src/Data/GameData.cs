@@ -635,7 +635,6 @@ namespace Data
                     if (place.m_tower.m_iDonats > 0)
                     {
                         int iTimeLast = Game.Instance.Data.GetMoment() - place.m_tower.m_iBuyDonatsMoment;
-                        int iTimeAdd = place.m_tower.m_iDonats * StaticData.s_timeAddedByOneDonat;
 
                         if ((iTimeLast - StaticData.s_timeAddedByOneDonat) > 0 )
                         {
@@ -685,9 +684,6 @@ namespace Data
 
         public bool CanBuyAbility(EAbilityType eType)
         {
-            var ability = m_playerContext.m_arAbilities[(int)eType];
-            var info = Data.StaticData.s_abilityShopItemInfo[(int)eType];
-
             if (CalcAbilityPrice(eType) > Game.Instance.m_iGold.Value) return false;
 
             return true;
@@ -696,7 +692,6 @@ namespace Data
         public bool TryBuyAbility(EAbilityType eType)
         {
             var ability = m_playerContext.m_arAbilities[(int)eType];
-            var info = Data.StaticData.s_abilityShopItemInfo[(int)eType];
             if ( CanBuyAbility(eType))
             {
                 Game.Instance.m_iGold.Value -= CalcAbilityPrice(eType);

@@ -35,12 +35,9 @@ namespace UI
 
    			if (Input.GetMouseButtonDown(0))
 			{
-				Vector2 vRealMousePos = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-
-				var scrollViewRect = (RectTransform)transform;
 				// Tests the raw mouse position, bottom-left origin, against the finger's screen
 				// rect.
-				if (GetScreenRect(scrollViewRect).Contains(Input.mousePosition))
+				if (GetScreenRect((RectTransform)transform).Contains(Input.mousePosition))
 				{
 					m_dialogs.OnPressNext();
 				}

@@ -185,8 +185,6 @@ namespace UI
                 // The pointer is in world space and the camera moves with the drag, so the camera
                 // offset is added back.
                 var fDeltaX = vMousePos.x - m_vMousePos.x + (m_vStartCamPos.x - m_vNewCamPos.x);
-                // Vertical drag is scaled by ten.
-                var fDeltaY = (vMousePos.y - m_vMousePos.y) * 10;
 
 
                 if (m_bSlide)

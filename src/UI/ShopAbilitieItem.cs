@@ -40,7 +40,6 @@ namespace UI
         void UpdateData()
         {
             var currState = Game.Instance.Data.m_playerContext.m_arAbilities[(int)m_eAbilityType];
-            var shopAbilitieInfo = StaticData.s_abilityShopItemInfo[(int)m_eAbilityType];
 
             // The price comes from a calculation, not a fixed table, so it can differ from one
             // purchase to the next.
@@ -63,9 +62,6 @@ namespace UI
         // Update is called once per frame
         void Update()
         {
-            var currState = Game.Instance.Data.m_playerContext.m_arAbilities[(int)m_eAbilityType];
-            var shopAbilitieInfo = StaticData.s_abilityShopItemInfo[(int)m_eAbilityType];
-
         }
     }
 }

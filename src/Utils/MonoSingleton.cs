@@ -23,11 +23,10 @@ namespace Utils
 
                     m_bInited = true;
 
-                    var PublishedSpecific = new GameObject("#" + typeof(T).Name);
-                    m_ownerObject = PublishedSpecific;
-                    DontDestroyOnLoad(PublishedSpecific);
+                    m_ownerObject = new GameObject("#" + typeof(T).Name);
+                    DontDestroyOnLoad(m_ownerObject);
 
-                    return PublishedSpecific.AddComponent<T>();
+                    return m_ownerObject.AddComponent<T>();
                 }
 
                 return m_ownerObject.GetComponent<T>();
