@@ -50,11 +50,11 @@ public class CastleRegenState : MonoBehaviour
 			int iMoment = Game.Instance.Data.GetMoment();
 			int iDelta = iMoment-m_planet.m_iOldPrincessGenTime;
 		
-			// Milliseconds left until the next princess; it goes negative if generation is
+			// Seconds left until the next princess; it goes negative if generation is
 			// overdue.
-			int iAmountMS = m_planet.m_iPrincessGenRate-iDelta;
+			int iSecondsLeft = m_planet.m_iPrincessGenRate-iDelta;
 
-			m_bubbleText.text = Game.Instance.Time2Str(iAmountMS);
+			m_bubbleText.text = Game.Instance.Time2Str(iSecondsLeft);
 		}
 	}
 }

@@ -73,11 +73,11 @@ public class PlaceStateCrush : PlaceStateView
 
 		int iMoment = Game.Instance.Data.GetMoment();
 
-		// вычисляем разницу в миллисекундах сколько осталось
-		int iAmountMS = m_place.m_iStateTime + m_place.m_iMaxTowerCrushedCooldown - iMoment;
+		// вычисляем разницу в секундах сколько осталось
+		int iSecondsLeft = m_place.m_iStateTime + m_place.m_iMaxTowerCrushedCooldown - iMoment;
 
 		// timer out
-		if(iAmountMS < 0)
+		if(iSecondsLeft < 0)
 		{
 			// When the cooldown ends, the crushed place goes back to READY with no payment.
 			gameObject.SetActive(false);
@@ -85,7 +85,7 @@ public class PlaceStateCrush : PlaceStateView
 		}
 		else
 		{
-			m_bubbleText.text = Game.Instance.Time2Str(iAmountMS);
+			m_bubbleText.text = Game.Instance.Time2Str(iSecondsLeft);
 			m_moneyBuyText.text = Game.Instance.Data.CalcTowerCrushedPrice(m_place).ToString();
 		}
 	}

@@ -19,8 +19,8 @@ public class TowerHeightView : MonoBehaviour {
 	}
 
 	void OnChangeTowerHeigth (float fHeight) {
-		int iHeightHeight = (int)(fHeight - m_fStartPos);
-		GetComponent<Text>().text = iHeightHeight.ToString() + " m";
+		int iHeight = (int)(fHeight - m_fStartPos);
+		GetComponent<Text>().text = iHeight.ToString() + " m";
 	}
 	
 	// Update is called once per frame

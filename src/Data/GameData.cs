@@ -24,11 +24,11 @@ namespace Data
                     string save = PlayerPrefs.GetString("save", string.Empty);
                     if (save.Length > 0)
                     {
-                        XmlSerializer serializer1 = new XmlSerializer(typeof(GameData));
+                        XmlSerializer serializer = new XmlSerializer(typeof(GameData));
 
-                        using (StringReader reader1 = new StringReader(save))
+                        using (StringReader reader = new StringReader(save))
                         {
-                            gameData = (GameData)serializer1.Deserialize(reader1);
+                            gameData = (GameData)serializer.Deserialize(reader);
                             return gameData;
                         }
                     }
@@ -190,12 +190,12 @@ namespace Data
         {
             try
             {
-                XmlSerializer serializer1 = new XmlSerializer(typeof(GameData));
-                using (FileStream writer1 = new FileStream(Application.persistentDataPath + @"\save.xml", FileMode.Create))
+                XmlSerializer serializer = new XmlSerializer(typeof(GameData));
+                using (FileStream writer = new FileStream(Application.persistentDataPath + @"\save.xml", FileMode.Create))
                 {
-                    serializer1.Serialize(writer1, this);
+                    serializer.Serialize(writer, this);
                     // Redundant with the using block's dispose but harmless.
-                    writer1.Close();
+                    writer.Close();
                 }
             }
             catch (Exception e)
@@ -205,20 +205,20 @@ namespace Data
 
             try
             {
-                XmlSerializer serializer1 = new XmlSerializer(typeof(GameData));
+                XmlSerializer serializer = new XmlSerializer(typeof(GameData));
 
-                string result1 = string.Empty;
+                string result = string.Empty;
 
-                using (StringWriter writer1 = new StringWriter())
+                using (StringWriter writer = new StringWriter())
                 {
                     
-                    serializer1.Serialize(writer1, this);
-                    result1 = writer1.ToString();
+                    serializer.Serialize(writer, this);
+                    result = writer.ToString();
 
                     
                 }
 
-                PlayerPrefs.SetString("save", result1);
+                PlayerPrefs.SetString("save", result);
                 PlayerPrefs.Save();
 
             }

@@ -172,8 +172,8 @@ namespace UI
 			// Bit 4 clear means the shop hint has not been recorded yet. It is requested every
 			// frame while gold is above 150, and TryStartDialog returns early once the hint
 			// succeeds.
-			bool bPlayedShopHelp = (Game.Instance.Data.m_playerContext.m_iHelpState & 4) == 0;
-			if (bPlayedShopHelp && Game.Instance.m_iGold.Value > 150)
+			bool bNeedShopHelp = (Game.Instance.Data.m_playerContext.m_iHelpState & 4) == 0;
+			if (bNeedShopHelp && Game.Instance.m_iGold.Value > 150)
 			{
 				Game.Instance.m_onStartDialog.Invoke("shop_help");
 			}
