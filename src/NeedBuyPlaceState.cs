@@ -42,7 +42,7 @@ public class NeedBuyPlaceState : PlaceStateView
 	{
 		// Bit 0 of the help state controls visibility. Cleared means hide at once, set means fade
 		// back in. m_bHidden keeps each change from repeating every frame.
-		if(m_bHidden == false && (Game.Instance.Data.m_playerContext.m_iHelpState & 1) == 0)
+		if(m_bHidden == false && (Game.Instance.Data.m_playerContext.m_iHelpState & (int)EHelpState.NEED_BUY_SECOND_GROUND) == 0)
 		{
 			// Stops any fade-in still running so it cannot bring alpha back up.
 			StopAllCoroutines();
@@ -61,7 +61,7 @@ public class NeedBuyPlaceState : PlaceStateView
 			cg.alpha = 0;
 		}
 
-		if(m_bHidden && (Game.Instance.Data.m_playerContext.m_iHelpState & 1) != 0)
+		if(m_bHidden && (Game.Instance.Data.m_playerContext.m_iHelpState & (int)EHelpState.NEED_BUY_SECOND_GROUND) != 0)
 		{
 			List<SpriteRenderer> sr = new List<SpriteRenderer>();
 			FillSrList(transform, sr);

@@ -103,10 +103,10 @@ public class Planet : MonoBehaviour
 		if(!Game.Instance.Data.Paused)
 			Game.Instance.Data.UpdateAttacks(m_planet);
 
-		bool need_buy_bonats = (Game.Instance.Data.m_playerContext.m_iHelpState & 2) == 0;
+		bool need_buy_bonats = (Game.Instance.Data.m_playerContext.m_iHelpState & (int)EHelpState.NEED_BUY_DONATS) == 0;
 
-		// Bit 2 of the help state is clear, which means this hint has not been dismissed yet; it
-		// fires on every tick while more than one tower stands.
+		// The NEED_BUY_DONATS bit of the help state is clear, which means this hint has not been
+		// dismissed yet; it fires on every tick while more than one tower stands.
 		if(need_buy_bonats) {
 			int iCount = 0;
 			for(int i = 0; i < m_planet.m_arPlaces.Count; ++i) {

@@ -113,7 +113,7 @@ namespace Data
             }
 
             // Starting stock of the first ability type.
-            m_playerContext.m_arAbilities[0].m_iCountInPlayer = 3;
+            m_playerContext.m_arAbilities[(int)EAbilityType.DESTROY_BLOCK].m_iCountInPlayer = 3;
 
             m_iGolds = 50;
             
@@ -314,7 +314,7 @@ namespace Data
         /// </summary>
         public void UpdateAttacks(Planet planet)
         {
-            bool pause = (m_playerContext.m_iHelpState & 0x01) == 0;
+            bool pause = (m_playerContext.m_iHelpState & (int)EHelpState.NEED_BUY_SECOND_GROUND) == 0;
             int iRecreateAttackTime = 100;
 
             foreach (var place in planet.m_arPlaces)

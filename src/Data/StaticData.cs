@@ -41,8 +41,8 @@ namespace Data
         /// Indexed [block, level]; nine block rows and levels 0..s_iMaxBlockLevel-1, so levels
         /// stored in the player context must stay below 6.
         /// </summary>
-        public static BlockLevelInfo[, ] s_blockLevelInfo = new BlockLevelInfo[9, s_iMaxBlockLevel];
-        public static AbilityShopItemInfo[] s_abilityShopItemInfo = new AbilityShopItemInfo[3];
+        public static BlockLevelInfo[, ] s_blockLevelInfo = new BlockLevelInfo[(int)EBlockName.COUNT, s_iMaxBlockLevel];
+        public static AbilityShopItemInfo[] s_abilityShopItemInfo = new AbilityShopItemInfo[(int)EAbilityType.COUNT];
 
         public static int s_flyBonusCooldown = 5;   
         public static int s_flyBonusHeightAdd = 100;

@@ -126,8 +126,8 @@ namespace UI
 						Game.Instance.m_onRotatePlanet.Invoke(rep.m_iPlanetAngle);
 					}
 				}
-				// Help-state bits are only ever added here; InPlanet tests bit 4 to decide whether
-				// the shop hint has played.
+				// Help-state bits are only ever added here; InPlanet tests NEED_SHOP_HELP to decide
+				// whether the shop hint has played.
 				Game.Instance.Data.m_playerContext.m_iHelpState |= rep.m_iAddHelpState;
 			}
 			else

@@ -169,10 +169,10 @@ namespace UI
 			{
 				OnBack();
 			}
-			// Bit 4 clear means the shop hint has not been recorded yet. It is requested every
-			// frame while gold is above 150, and TryStartDialog returns early once the hint
-			// succeeds.
-			bool bNeedShopHelp = (Game.Instance.Data.m_playerContext.m_iHelpState & 4) == 0;
+			// A clear NEED_SHOP_HELP bit means the shop hint has not been recorded yet. It is
+			// requested every frame while gold is above 150, and TryStartDialog returns early once
+			// the hint succeeds.
+			bool bNeedShopHelp = (Game.Instance.Data.m_playerContext.m_iHelpState & (int)Data.EHelpState.NEED_SHOP_HELP) == 0;
 			if (bNeedShopHelp && Game.Instance.m_iGold.Value > 150)
 			{
 				Game.Instance.m_onStartDialog.Invoke("shop_help");
