@@ -28,7 +28,7 @@ public class CastleHaveState : MonoBehaviour
 
 		m_planet.m_iPrincessCount = 0;
 		// Fires the dialog event on every press, even when no princesses were collected.
-		Game.Instance.m_onStartDialog.Invoke.Invoke("first_grab_princess");
+		Game.Instance.m_onStartDialog.Invoke("first_grab_princess");
 	}
 
 	void OnMouseDown()

@@ -323,7 +323,7 @@ public class GameLogic : MonoBehaviour
 		{
 			yield return new WaitForSeconds(1.5f);
 
-			Game.Instance.m_onTowerSuccess.Invoke.Invoke(m_oldBlock);
+			Game.Instance.m_onTowerSuccess.Invoke(m_oldBlock);
 
 			StartCoroutine(AnimateTowerView());
 		}

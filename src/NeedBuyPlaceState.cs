@@ -21,7 +21,7 @@ public class NeedBuyPlaceState : PlaceStateView
 		}
 		else
 		{
-			Game.Instance.m_onNotEnoughMoney.Invoke.Invoke(m_place.m_iGoldCost);
+			Game.Instance.m_onNotEnoughMoney.Invoke(m_place.m_iGoldCost);
 		}
 
 		SpawnTapEffect(Camera.main.ScreenToWorldPoint(Input.mousePosition));

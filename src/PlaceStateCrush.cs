@@ -50,7 +50,7 @@ public class PlaceStateCrush : PlaceStateView
 		}
 		else
 		{
-			Game.Instance.m_onNotEnoughMoney.Invoke.Invoke(Game.Instance.Data.CalcTowerCrushedPrice(m_place));
+			Game.Instance.m_onNotEnoughMoney.Invoke(Game.Instance.Data.CalcTowerCrushedPrice(m_place));
 		}
 
 		SpawnTapEffect(Camera.main.ScreenToWorldPoint(Input.mousePosition));

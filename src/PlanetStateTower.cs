@@ -59,13 +59,13 @@ public class PlanetStateTower : PlaceStateView
 
 	public void OnShowDonatsMenuClick()
 	{
-		Game.Instance.m_onShowTowerDlg.Invoke.Invoke(Place);
+		Game.Instance.m_onShowTowerDlg.Invoke(Place);
 		OnTowerClick();
 	}
 
 	public void OnRebuildTowerClick()
 	{
-		Game.Instance.m_onDestroyTowerDlg.Invoke.Invoke(Place);
+		Game.Instance.m_onDestroyTowerDlg.Invoke(Place);
 		OnTowerClick();
 	}
 	
@@ -196,7 +196,7 @@ public class PlanetStateTower : PlaceStateView
 			if(m_anchor.m_strName != "tower_attacked")
 			{
 				m_anchor.m_strName = "tower_attacked";
-				Game.Instance.m_onStartDialog.Invoke.Invoke("tower_first_attack");
+				Game.Instance.m_onStartDialog.Invoke("tower_first_attack");
 			}
 
 			m_bubble.gameObject.SetActive(true);
