@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class LogoTap : MonoBehaviour
 {
-    public LogoTap()
-    {
-    }
-
     static int s_iClickCount = 5;
 
     void Start()

@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class TowerSizeView : MonoBehaviour
 {
-    public TowerSizeView()
-    {
-    }
-
     void Start()
     {
         // The init call shows the current HP as soon as the view starts.

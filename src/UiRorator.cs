@@ -6,10 +6,6 @@ public class UiRorator : MonoBehaviour
 {
     public float m_fSpeed;
 
-    public UiRorator()
-    {
-    }
-
     // Use this for initialization
     IEnumerator Start()
     {

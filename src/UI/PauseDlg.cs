@@ -8,10 +8,6 @@ namespace UI
     {
         public Button m_pauseBtn;
 
-        public PauseDlg()
-        {
-        }
-
         public void OnSuccessBuild()
         {
         }

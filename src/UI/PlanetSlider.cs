@@ -32,10 +32,6 @@ namespace UI
 
         bool m_bNeedAnimate;
 
-        public PlanetSlider()
-        {
-        }
-
         void OnMouseDown()
         {
             // A second press during a drag is ignored so the start points stay put.

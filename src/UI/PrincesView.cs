@@ -9,10 +9,6 @@ namespace UI
         int m_iStartFontSize;
         int m_iCurrCount;
 
-        public PrincesView()
-        {
-        }
-
         void OnEnable()
         {
             // Sets the count at once without animation; m_iCurrCount is not updated here, so

@@ -12,10 +12,6 @@ namespace UI
         public Image m_buyBtn;
         public Text m_countText;
 
-        public ShopAbilitieItem()
-        {
-        }
-
         public void OnPressBuy()
         {
             // Checked first so a purchase is tried only when it is allowed; the view refreshes

@@ -18,10 +18,6 @@ namespace UI
         public Transform m_buyBtn;
         public Transform m_maxBtn;
 
-        public ShopItem()
-        {
-        }
-
         void Start()
         {
             m_priceColor = m_price.color;

@@ -6,10 +6,6 @@ namespace UI
     [RequireComponent(typeof(Text))]
     public class ShowVersionText : MonoBehaviour
     {
-        public ShowVersionText()
-        {
-        }
-
         void Start()
         {
             // Shows the application version string set in the player settings.

@@ -4,10 +4,6 @@ namespace UI
 {
     public class SocialBtn : MonoBehaviour
     {
-        public SocialBtn()
-        {
-        }
-
         /// <summary>
         /// Called from button events with the URL given in the inspector.
         /// </summary>

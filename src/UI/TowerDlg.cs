@@ -13,10 +13,6 @@ namespace UI
 
         Place m_activePlace;
 
-        public TowerDlg()
-        {
-        }
-
         /// <summary>
         /// Opening the dialog pauses the game; OnPressClose undoes this and must be the only way it
         /// is closed.

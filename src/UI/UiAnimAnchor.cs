@@ -20,10 +20,6 @@ namespace UI
         public bool m_bUpdate;
         public bool m_bIsUi;
 
-        public UiAnimAnchor()
-        {
-        }
-
         /// <summary>
         /// Returns false and a zero vector when the name was never registered.
         /// </summary>

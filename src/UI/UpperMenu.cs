@@ -10,10 +10,6 @@ namespace UI
 
         bool m_bActiveMenu;
 
-        public UpperMenu()
-        {
-        }
-
         public void SwitchMenuState()
         {
             // Each call toggles the state, so it plays show and hide clips in turn.

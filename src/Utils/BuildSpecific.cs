@@ -7,10 +7,6 @@ namespace Utils
         public bool m_bHideIfFreeBuild;
         public bool m_bHideIfFullBuild;
 
-        public BuildSpecific()
-        {
-        }
-
         void Start()
         {
             // Only the free flag is read, so m_bHideIfFullBuild has no effect here.

@@ -7,10 +7,6 @@ namespace Utils
         public float m_fSpeed;
         public Vector3 m_vAxis;
 
-        public ConstRotation()
-        {
-        }
-
         void Awake()
         {
             // The angle comes from Time.time rather than being added up, so objects with the same

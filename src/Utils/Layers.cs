@@ -4,10 +4,6 @@ namespace Utils
 {
     public class Layers
     {
-        public Layers()
-        {
-        }
-
         public static void CollectLayersInfo(Transform obj, LayersInfo layersInfo)
         {
             // Records the whole subtree before anything changes, so the layers can be restored

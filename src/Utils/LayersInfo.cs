@@ -8,8 +8,5 @@ namespace Utils
     /// </summary>
     public class LayersInfo : Dictionary<Transform, int>
     {
-        public LayersInfo()
-        {
-        }
     }
 }

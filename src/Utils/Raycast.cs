@@ -11,10 +11,6 @@ namespace Utils
         public const int IgnoredLayerId = 31;
         public const int IgnoredMask = int.MaxValue;
 
-        public Raycast()
-        {
-        }
-
         public static bool Cast(Vector3 vFrom, Vector3 vTo, out RaycastHit hitInfo, float fDist, Transform ignoreObject)
         {
             var ignoreObjects = new Transform[1] {ignoreObject};
